@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+
+namespace Assets.Scripts.Common {
+    public class PushParams {
+        public string Alert;
+        public string Title;
+        public string Badge;
+        public string Sound;
+
+        public List<string> Channels = new List<string>();
+
+        public List<string> FacebookRecipients = new List<string>();
+    }
+}
