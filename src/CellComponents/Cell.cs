@@ -1,5 +1,6 @@
 using System;
 using Assets.Scripts.Common;
+using Assets.Scripts.Components;
 using Assets.Scripts.General;
 using DG.Tweening;
 using UnityEngine;

@@ -27,4 +27,10 @@ namespace Assets.Scripts.Common {
         public string Message { get; set; }
         public object Obj { get; set; }
     }
+
+    public enum ResultStatus {
+        None,
+        Success,
+        Failed
+    }
 }

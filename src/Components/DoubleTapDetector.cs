@@ -28,4 +28,12 @@ namespace Assets.Scripts.Components {
             }
         }
     }
+
+    class TouchEventArgs : EventArgs {
+        public TouchEventArgs(Vector3 position) {
+            Position = position;
+        }
+
+        public Vector3 Position { get; private set; }
+    }
 }

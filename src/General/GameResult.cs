@@ -27,4 +27,11 @@ namespace Assets.Scripts.General
 
         public Rank NewRank { get; set; }
     }
+
+    public enum MedalType
+    {
+        Gold,
+        Silver,
+        Bronze
+    }
 }

@@ -43,14 +43,11 @@ namespace Assets.Scripts.General
 
             if (score > PlayerData.HighScore)
             {
+                gameResult.IsAllTimeHighScore = score > PlayerData.AllTimeHighScore;
+
                 PlayerData.RegisterHighScore(score);
 
                 gameResult.IsHighScore = true;
-
-                if (score > PlayerData.AllTimeHighScore)
-                {
-                    gameResult.IsAllTimeHighScore = true;
-                }
             }
 
             // Taken before AddXP so callers can compare OldRank with NewRank.
