@@ -248,6 +248,7 @@ public static class PhotonNetwork
 
     public static void CreateRoom(string roomName, RoomOptions roomOptions, TypedLobby typedLobby)
     {
+        _lastPlayerId = 0;
         player.ID = ++_lastPlayerId;
         _room = new List<PhotonPlayer> { player };
         Enqueue("OnCreatedRoom");

@@ -97,18 +97,19 @@ namespace UnityEngine
             }
 
             var colliders = Engine.Active<Collider2D>().FindAll(c => c.enabled);
+            var positions = colliders.ConvertAll(c => (Vector2)c.transform.position);
+            var radii = colliders.ConvertAll(c => c.WorldRadius);
+            var bodies = colliders.ConvertAll(c => c.attachedRigidbody);
             var current = new List<Pair>();
             for (int i = 0; i < colliders.Count; i++)
             {
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
                     Collider2D a = colliders[i], b = colliders[j];
-                    var pair = new Pair(a, b);
-                    Rigidbody2D body = a.attachedRigidbody;
-                    if ((a.isTrigger || b.isTrigger) && !(body != null && body == b.attachedRigidbody) && !_ignored.Contains(pair)
-                        && ((Vector2)(a.transform.position - b.transform.position)).magnitude < a.WorldRadius + b.WorldRadius)
+                    if ((a.isTrigger || b.isTrigger) && (positions[i] - positions[j]).magnitude < radii[i] + radii[j]
+                        && !(bodies[i] != null && ReferenceEquals(bodies[i], bodies[j])) && !_ignored.Contains(new Pair(a, b)))
                     {
-                        current.Add(pair);
+                        current.Add(new Pair(a, b));
                     }
                 }
             }
