@@ -85,6 +85,10 @@ internal static class Commands
                 PhotonNetwork.ServerOnline = words[1] == "up";
                 return "";
             case "player":
+                if (!PhotonNetwork.connected || Application.loadedLevelName != "Game")
+                {
+                    return "no game to join\n";
+                }
                 AddPlayer(words[1], Number(words[2]), new Vector3(Number(words[3]), Number(words[4]), 0));
                 Engine.Step();
                 return "";
