@@ -155,9 +155,9 @@ internal static class Commands
             float height = camera.orthographicSize, width = height * camera.aspect;
             foreach (var tag in new[] { "Pellet", "CellPellet", "Virus" })
             {
-                foreach (var gameObject in Engine._objects.Where(g => g.tag == tag && g.InScene && g.activeInHierarchy))
+                foreach (var transform in Engine.Active<Transform>().Where(t => t.CompareTag(tag)))
                 {
-                    Vector3 position = gameObject.transform.position;
+                    Vector3 position = transform.position;
                     if (Mathf.Abs(position.x - centre.x) <= width && Mathf.Abs(position.y - centre.y) <= height)
                     {
                         text.AppendLine(tag.ToLowerInvariant() + " " + position);

@@ -33,15 +33,24 @@ namespace Tests
 
         public static string Run(params string[] commands)
         {
+            return Output(() =>
+            {
+                foreach (var command in commands)
+                {
+                    Console.Write(Commands.Execute(command));
+                }
+            });
+        }
+
+        // What the action prints.
+        public static string Output(Action action)
+        {
             var output = new StringWriter();
             var console = Console.Out;
             Console.SetOut(output);
             try
             {
-                foreach (var command in commands)
-                {
-                    output.Write(Commands.Execute(command));
-                }
+                action();
             }
             finally
             {

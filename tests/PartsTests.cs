@@ -1,4 +1,3 @@
-using System;
 using Assets.Scripts.Common;
 using Assets.Scripts.Components;
 using UnityEngine;
@@ -38,13 +37,7 @@ namespace Tests
         public void TheClickPlaysItsClip()
         {
             Game.Start();
-            var output = new System.IO.StringWriter();
-            var console = Console.Out;
-            Console.SetOut(output);
-            Click.Play();
-            Console.SetOut(console);
-
-            Assert.Contains("PlayClipAtPoint Click", output.ToString());
+            Assert.Contains("PlayClipAtPoint Click", Game.Output(Click.Play));
         }
 
         [Fact]

@@ -185,7 +185,7 @@ namespace UnityEngine
                     {
                         Engine.Wake(component);
                     }
-                    else if (component._awoken && component is Behaviour behaviour && behaviour.enabled && tree[i].activeInHierarchy == now)
+                    else if (component._awoken && component is Behaviour behaviour && behaviour.enabled)
                     {
                         Engine.Call(component, now ? "OnEnable" : "OnDisable");
                     }
