@@ -78,7 +78,8 @@ internal static class Commands
                 Engine.Step();
                 return "";
             case "focus":
-                Engine.SendToAll("OnApplicationFocus", true);
+            case "blur":
+                Engine.SendToAll("OnApplicationFocus", words[0] == "focus");
                 Engine.Step();
                 return "";
             case "server":

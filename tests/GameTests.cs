@@ -290,7 +290,7 @@ namespace Tests
         [Theory]
         [InlineData("click BackButton")]
         [InlineData("pause")]
-        [InlineData("focus")]
+        [InlineData("blur")]
         [InlineData("wait 60.1")]
         public void LeavingDisconnectsToTheMenu(string command)
         {
@@ -300,6 +300,17 @@ namespace Tests
 
             Assert.Equal("MainMenu", Application.loadedLevelName);
             Assert.False(PhotonNetwork.connected);
+        }
+
+        [Fact]
+        public void RegainingFocusKeepsTheGame()
+        {
+            Game.Start();
+            Game.Play();
+            Game.Run("focus", "wait 0.1");
+
+            Assert.Equal("Game", Application.loadedLevelName);
+            Assert.True(PhotonNetwork.connected);
         }
 
         [Fact]

@@ -99,7 +99,7 @@ namespace Assets.Scripts.CellComponents
             {
                 if (cell.Area - GlobalConstants.CellPelletMass < GlobalConstants.MinCellArea)
                 {
-                    return;
+                    continue;
                 }
 
                 cell.SetArea(cell.Area - GlobalConstants.CellPelletMass);

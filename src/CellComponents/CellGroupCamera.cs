@@ -22,7 +22,7 @@ namespace Assets.Scripts.CellComponents
         {
             var bounds = _cellGroup.GetCombinedBounds();
             Camera.main.transform.position = new Vector3(bounds.center.x, bounds.center.y, Camera.main.transform.position.z);
-            Camera.main.orthographicSize = Math.Min(bounds.size.y / 2 + 10, bounds.size.y / 2 + 10);
+            Camera.main.orthographicSize = Math.Max(bounds.size.x / 2 + 10, bounds.size.y / 2 + 10);
         }
     }
 }

@@ -43,7 +43,7 @@ namespace Assets.Scripts.Components
                     // Only the finger that opened the joystick can close it. Other touches are
                     // ignored while it is visible.
                     if (touch.fingerId == joystickTouch.fingerId &&
-                        (touch.phase == TouchPhase.Ended))
+                        (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled))
                     {
                         Joystick.IsVisible = false;
                         break;

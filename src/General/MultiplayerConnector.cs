@@ -202,7 +202,7 @@ namespace Assets.Scripts.General
 
         public void OnApplicationFocus(bool focus)
         {
-            if (focus)
+            if (!focus)
             {
                 PhotonNetwork.Disconnect();
             }
