@@ -74,7 +74,7 @@ namespace Assets.Scripts.CellComponents
 
         public void Start()
         {
-            float rotation = -57.29578f * Helper.GetDirectionVectorAngle(FaceDirection);
+            float rotation = -Mathf.Rad2Deg * Helper.GetDirectionVectorAngle(FaceDirection);
             Visuals.transform.rotation = Quaternion.Euler(0, 0, rotation);
             FaceDirection = Helper.GetDirectionVector(rotation * Mathf.Deg2Rad);
         }
@@ -89,7 +89,7 @@ namespace Assets.Scripts.CellComponents
         {
             if (photonView.isMine)
             {
-                float rotation = -57.29578f * Helper.GetDirectionVectorAngle(FaceDirection);
+                float rotation = -Mathf.Rad2Deg * Helper.GetDirectionVectorAngle(FaceDirection);
                 Visuals.transform.rotation = Quaternion.RotateTowards(Visuals.transform.rotation, Quaternion.Euler(0, 0, rotation), Time.deltaTime * 360);
             }
 
