@@ -93,7 +93,7 @@ namespace Assets.Scripts.General
             // Longer names are cut to their first 14 characters. A null name throws.
             if (name.Length > MaxPlayerNameLength)
             {
-                return name.Substring(0, 14);
+                return name.Substring(0, MaxPlayerNameLength);
             }
             else
             {
