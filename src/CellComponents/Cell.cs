@@ -64,10 +64,10 @@ namespace Assets.Scripts.CellComponents
             
             Area = GlobalConstants.MinCellArea;
 
-            float radius, diameter;
-            GameHelper.GetCellProperties(Area, out radius, out diameter);
+            float mass, diameter;
+            GameHelper.GetCellProperties(Area, out mass, out diameter);
 
-            Rigidbody2D.mass = radius;
+            Rigidbody2D.mass = mass;
             float newScale = diameter / (CircleCollider2D.radius * 2);
             transform.localScale = new Vector3(newScale, newScale, 1.0f);
         }
@@ -192,10 +192,10 @@ namespace Assets.Scripts.CellComponents
         {
             Area = Mathf.Max(area, GlobalConstants.MinCellArea);
             DebugArea = area;
-            float radius, diameter;
-            GameHelper.GetCellProperties(Area, out radius, out diameter);
+            float mass, diameter;
+            GameHelper.GetCellProperties(Area, out mass, out diameter);
 
-            Rigidbody2D.mass = radius;
+            Rigidbody2D.mass = mass;
 
             if (_scaleTween != null && _scaleTween.IsPlaying())
             {

@@ -92,8 +92,8 @@ namespace Assets.Scripts.CellComponents
 
         public void EjectMass()
         {
-            float radius, diameter;
-            GameHelper.GetCellProperties(GlobalConstants.CellPelletMass, out radius, out diameter);
+            float mass, diameter;
+            GameHelper.GetCellProperties(GlobalConstants.CellPelletMass, out mass, out diameter);
 
             foreach (var cell in Cells)
             {
