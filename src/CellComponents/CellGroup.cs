@@ -73,9 +73,7 @@ namespace Assets.Scripts.CellComponents
         {
             if (PhotonNetwork.isMasterClient)
             {
-                var cellPelletGameObject = PhotonNetwork.InstantiateSceneObject("CellPellet", position, Quaternion.identity, 0, new object[] {color, forceDirection});
-
-                var cellPellet = cellPelletGameObject.GetComponent<CellPellet>();
+                PhotonNetwork.InstantiateSceneObject("CellPellet", position, Quaternion.identity, 0, new object[] {color, forceDirection});
             }
         }
 

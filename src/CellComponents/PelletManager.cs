@@ -22,7 +22,7 @@ namespace Assets.Scripts.CellComponents
             {
                 for (int i = 0; i < PelletCount; i++)
                 {
-                    var pellet = PhotonNetwork.InstantiateSceneObject("Pellet", GetNewPelletPos(), Quaternion.identity, 0, null).GetComponent<Pellet>();
+                    PhotonNetwork.InstantiateSceneObject("Pellet", GetNewPelletPos(), Quaternion.identity, 0, null);
                 }
             }
         }

@@ -25,8 +25,7 @@ namespace Assets.Scripts.CellComponents
                     float mass, diameter;
 
                     GameHelper.GetCellProperties(GlobalConstants.VirusArea, out mass, out diameter);
-                    var virus = PhotonNetwork.InstantiateSceneObject("Virus", GetNewVirusPosition(new Vector2(diameter, diameter)), Quaternion.identity, 0, null)
-                        .GetComponent<Virus>();
+                    PhotonNetwork.InstantiateSceneObject("Virus", GetNewVirusPosition(new Vector2(diameter, diameter)), Quaternion.identity, 0, null);
                 }
             }
         }
